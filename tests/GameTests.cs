@@ -86,6 +86,7 @@ public class GameTests : IDisposable
         Assert.InRange(Game.Player.transform.position.x, 0.1f, 0.9f);
         Wait();
         AssertPlayerTurnAt(1, 2);
+        Assert.Null(Game.Map.GetTile(0, 2).Creature);
         Assert.Equal(3, enemy.X);
 
         Play("d");
